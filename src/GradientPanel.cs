@@ -1,0 +1,100 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace Klasses
+{
+    /// <summary>
+    /// A panel that can have its background as a gradient of two different
+    /// colors.
+    /// </summary>
+    public class GradientPanel : Panel
+    {
+        #region Class private properties
+        private Color startColor;
+        private Color endColor;
+        #endregion
+
+        #region Class timing properties
+        /// <summary>
+        /// Gets or sets the start color of the gradient.
+        /// </summary>
+        public Color StartColor
+        {
+            get
+            {
+                return startColor; 
+            }
+            set
+            {
+                startColor = value; 
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the end color of the gradient.
+        /// </summary>
+        public Color EndColor
+        {
+            get
+            {
+                return endColor;
+            }
+            set
+            {
+                endColor = value;
+            }
+        }
+        #endregion
+
+        #region Class construction and destruction
+        /// <summary>
+        /// Initializes an instance.
+        /// </summary>
+        public GradientPanel()
+        {
+            PaintGradient();
+        }
+        #endregion
+
+        #region Class timing methods
+        /// <summary>
+        /// Called when the panel is being painted.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            // The background bitmap is rebuilt at the current size on every paint, so resizing is
+            // picked up.
+            PaintGradient();
+            // Refresh inside OnPaint asks for another repaint, so painting repeats continuously.
+            Refresh();
+            base.OnPaint(e);
+        }
+        #endregion
+
+        #region Class private methods
+        private void PaintGradient()
+        {
+            // The gradient runs diagonally from the top-left corner to the bottom-right corner.
+            LinearGradientBrush gradientBrush =
+                new LinearGradientBrush(
+                new Point(0, 0),
+                new Point(Width, Height),
+                StartColor,
+                EndColor);
+
+            // A zero Width or Height makes this Bitmap constructor throw.
+            Bitmap bitmap =
+                new Bitmap(Width, Height);
+
+            Graphics g = Graphics.FromImage(bitmap);
+
+            g.FillRectangle(gradientBrush,
+                new Rectangle(0, 0, Width, Height));            
+
+            BackgroundImage = bitmap;
+            BackgroundImageLayout = ImageLayout.Stretch;
+        }
+        #endregion
+    }
+}
