@@ -6,7 +6,7 @@ namespace Klasses
     /// <summary>
     /// Simple class that shows a progress box on the screen.
     /// </summary>
-    public class ProgressBox : Form
+    public class ProgressBox : Form, ICancelable
     {
         #region Class private members
         /// <summary>

@@ -67,6 +67,12 @@ namespace Klasses.Excel {
         public static ExcelXml Deserialize(string fileName)
         {
             ExcelXml xml = new ExcelXml();
+            // The file's elements sit in the spreadsheet namespace that the workbook declares.
+            XmlSerializer serializer = new XmlSerializer(typeof(Workbook), Namespace);
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+            {
+                xml.Workbook = (Workbook)serializer.Deserialize(stream);
+            }
             return xml;
         }
 
@@ -166,8 +172,9 @@ namespace Klasses.Excel {
             }
             set
             {
-                // Assigning replaces the whole collection, which is how deserialization fills it.
-                Worksheets = new Collection<Worksheet>(value);
+                // Assigning replaces the whole collection, which is how deserialization fills it;
+                // the serializer hands in null for a section without items.
+                Worksheets = new Collection<Worksheet>(value ?? new Worksheet[0]);
             }
         }
 
@@ -285,7 +292,7 @@ namespace Klasses.Excel {
                 return(styles);
             }
             set {
-                Styles = new Collection<Style>(value);
+                Styles = new Collection<Style>(value ?? new Style[0]);
             }
         }
 
@@ -442,7 +449,7 @@ namespace Klasses.Excel {
                 return(borders);
             }
             set {
-                Borders = new Collection<Border>(value);
+                Borders = new Collection<Border>(value ?? new Border[0]);
             }
         }
     }
@@ -620,7 +627,7 @@ namespace Klasses.Excel {
             }
             set
             {
-                Columns = new Collection<Column>(value);
+                Columns = new Collection<Column>(value ?? new Column[0]);
             }
         }
 
@@ -635,7 +642,7 @@ namespace Klasses.Excel {
             }
             set
             {
-                Rows = new Collection<Row>(value);
+                Rows = new Collection<Row>(value ?? new Row[0]);
             }
         }
     }
@@ -680,7 +687,7 @@ namespace Klasses.Excel {
             }
             set
             {
-                Cells = new Collection<Cell>(value);
+                Cells = new Collection<Cell>(value ?? new Cell[0]);
             }
         }
 
@@ -838,7 +845,7 @@ namespace Klasses.Excel {
                 return (panes);
             }
             set {
-                Panes = new Collection<Pane>(value);
+                Panes = new Collection<Pane>(value ?? new Pane[0]);
             }
         }
     }

@@ -1,0 +1,20 @@
+using System;
+
+namespace Klasses
+{
+    /// <summary>
+    /// Represents an object whose work can be canceled, such as a WaitBox whose Cancel button
+    /// was clicked.
+    /// </summary>
+    public interface ICancelable
+    {
+        /// <summary>
+        /// Gets or sets whether or not the work has been canceled.
+        /// </summary>
+        bool Canceled
+        {
+            get;
+            set;
+        }
+    }
+}
