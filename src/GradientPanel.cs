@@ -66,8 +66,9 @@ namespace Klasses
             // The background bitmap is rebuilt at the current size on every paint, so resizing is
             // picked up.
             PaintGradient();
-            // Refresh inside OnPaint asks for another repaint, so painting repeats continuously.
-            Refresh();
+            // Invalidate inside OnPaint asks for another repaint, so painting repeats continuously,
+            // each paint after the one before it ends.
+            Invalidate();
             base.OnPaint(e);
         }
         #endregion
