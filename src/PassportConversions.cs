@@ -225,9 +225,10 @@ namespace Klasses
             {
                 StringBuilder sb = new StringBuilder();
 
-                // The format has totalLength minus decimals integer zeros, so with totalLength 5
-                // and decimals 2 it is "000.00" and the section format gives "012.50+" for 12.5.
-                for (int i = 0; i < (totalLength - decimals); i++)
+                // The trailing sign takes one of totalLength's characters, so with totalLength 5
+                // and decimals 2 the format is "00.00" and the section format gives "12.50+" for
+                // 12.5.
+                for (int i = 0; i < (totalLength - decimals - 1); i++)
                 {
                     sb.Append("0");
                 }
@@ -242,9 +243,7 @@ namespace Klasses
                 }
 
                 string format = sb.ToString();
-                // The dot is removed to leave an implied decimal, but the sign adds one character,
-                // so the result can exceed totalLength and FormatPassportField then truncates the
-                // trailing sign.
+                // The dot is removed to leave an implied decimal, so "12.50+" becomes "1250+".
                 retVal = PassportConversions.FormatPassportField(
                     string.Format(
                     CultureInfo.InvariantCulture.NumberFormat, 

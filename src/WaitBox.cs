@@ -58,9 +58,11 @@ namespace Klasses
         /// </summary>
         private void lblCaption_TextChanged(object sender, EventArgs e)
         {
-            Width = lblCaption.Width + 32;
-            Height = lblCaption.Height + 189;
-            pictureBox1.Top = lblCaption.Top + lblCaption.Height + 25;
+            // The label's own size catches up with its text only after this event, so the size
+            // that the text needs is read.
+            Width = lblCaption.PreferredSize.Width + 32;
+            Height = lblCaption.PreferredSize.Height + 189;
+            pictureBox1.Top = lblCaption.Top + lblCaption.PreferredSize.Height + 25;
             btnCancel.Top = pictureBox1.Top + pictureBox1.Height + 23;
         }
 
