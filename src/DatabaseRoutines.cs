@@ -186,7 +186,7 @@ namespace Klasses
             {
                 throw new ArgumentNullException("table");
             }
-            for (int idx = count; idx < table.Rows.Count; idx++)
+            for (int idx = table.Rows.Count - 1; idx >= count; idx--)
             {
                 table.Rows[idx].Delete();
             }

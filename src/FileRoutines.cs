@@ -213,10 +213,10 @@ namespace Klasses
 			// Parse the file name.
 			//
 			string extension = String.Empty;
-			// The search covers the whole string, path included, so a dot in a directory name with
-			// none in the file name gives part of the path.
+			// Only a dot after the last slash counts, so a dot in a directory name with none in
+			// the file name gives no extension.
 			int extensionIdx = fileName.LastIndexOf(".");
-			if (extensionIdx >= 0)
+			if (extensionIdx > fileName.LastIndexOfAny("/\\".ToCharArray()))
 			{
 				extension = fileName.Substring(extensionIdx);
 			}

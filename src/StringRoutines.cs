@@ -104,12 +104,12 @@ namespace Klasses
 				//
 				// Determine whether to treat a DBNull as a null.
 				//
-				if (dbNullIsNull && Convert.IsDBNull(value))
+				if (Convert.IsDBNull(value))
 				{
 					//
-					// Indicate a null value.
+					// Indicate a null value, or not.
 					//
-					nullOrEmptyTemp = true;
+					nullOrEmptyTemp = dbNullIsNull;
 				}
 				else if (trim)
 				{

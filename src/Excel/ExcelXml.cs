@@ -46,14 +46,15 @@ namespace Klasses.Excel {
                 oWriter.Flush();
 
                 XmlDocument xd = new XmlDocument();
+                // Whitespace is kept on loading, so indentation requested above stays in the
+                // returned text.
+                xd.PreserveWhitespace = true;
                 // The output is reloaded as a document so the processing instruction can be placed
                 // after the XML declaration, which is the first child.
                 xd.LoadXml(Encoding.ASCII.GetString(oStream.ToArray()));
                 // The mso-application instruction tells the shell to open the file as a
                 // spreadsheet rather than as generic XML.
                 xd.InsertAfter(xd.CreateProcessingInstruction("mso-application", "progid=\"Excel.Sheet\""), xd.FirstChild);
-                // InnerXml is built from the loaded document, so indentation requested above is
-                // not preserved in the returned text.
                 serialization = xd.InnerXml;
                 oWriter.Close();
             }
@@ -67,13 +68,30 @@ namespace Klasses.Excel {
         public static ExcelXml Deserialize(string fileName)
         {
             ExcelXml xml = new ExcelXml();
-            // The file's elements sit in the spreadsheet namespace that the workbook declares.
-            XmlSerializer serializer = new XmlSerializer(typeof(Workbook), Namespace);
+            XmlSerializer serializer = new XmlSerializer(typeof(Workbook));
             using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
-                xml.Workbook = (Workbook)serializer.Deserialize(stream);
+                xml.Workbook = (Workbook)serializer.Deserialize(new WorkbookReader(stream));
             }
             return xml;
+        }
+
+        /// <summary>
+        /// Reads unprefixed elements without a namespace, as the serializer writes them, although
+        /// the file declares default namespaces for them; prefixed attributes keep theirs.
+        /// </summary>
+        private class WorkbookReader : XmlTextReader
+        {
+            public WorkbookReader(Stream stream) : base(stream) { }
+
+            public override string NamespaceURI
+            {
+                get
+                {
+                    return (NodeType == XmlNodeType.Element || NodeType == XmlNodeType.EndElement)
+                        && Prefix.Length == 0 ? string.Empty : base.NamespaceURI;
+                }
+            }
         }
 
         /// <summary>
@@ -821,7 +839,7 @@ namespace Klasses.Excel {
         [XmlElement("ActivePane")]
         public string ActivePane;
 
-        [XmlElement("FreePanes")]
+        [XmlElement("FreezePanes")]
         public string FreePanes;
 
         [XmlElement("FrozenNoSplit")]
