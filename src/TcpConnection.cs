@@ -75,6 +75,12 @@ namespace Klasses
 			try
 			{
 				int bufferLen = this._socket.EndReceive(syncResult);
+				if (bufferLen == 0)
+				{
+					// The client closed its end, so reading ends here.
+					_listener.OnClientDisconnected(this._socket);
+					return;
+				}
 				this._requests += System.Text.ASCIIEncoding.ASCII.GetString(this._buffer, 0, bufferLen);
 				int pos = this._requests.IndexOf('\n');
 				while (pos >= 0 && keepReading != false)

@@ -41,9 +41,12 @@ namespace Klasses
 
         public event EventHandler<TcpListenerDataReceivedEventArgs> DataReceived;
 
+        public event EventHandler<TcpListenerClientDisconnectedEventArgs> ClientDisconnected;
+
         public TcpListener(int port)
         {
-            _socketIdMapper = new Hashtable();
+            // Accepts and disconnects change the map from different thread-pool threads.
+            _socketIdMapper = Hashtable.Synchronized(new Hashtable());
             _ipEndPoint = new IPEndPoint(IPAddress.Any, port);
         }
 
@@ -93,16 +96,15 @@ namespace Klasses
                 }
                 _socketIdMapper[s] = connection.Id;
 
+                TcpListenerClientConnectedEventArgs args = new TcpListenerClientConnectedEventArgs(connection, true);
                 if (ClientConnected != null)
                 {
-                    TcpListenerClientConnectedEventArgs args = new TcpListenerClientConnectedEventArgs(connection, true);
                     ClientConnected(this, args);
-                    // Reading starts only when a ClientConnected handler is attached and leaves
-                    // WaitForData true. With no handler, the connection is never read.
-                    if (args.WaitForData)
-                    {
-                        connection.WaitForData();
-                    }
+                }
+                // Reading starts unless a ClientConnected handler turned WaitForData off.
+                if (args.WaitForData)
+                {
+                    connection.WaitForData();
                 }
 
             }
@@ -131,6 +133,20 @@ namespace Klasses
             }
         }
 
+        /// <summary>
+        /// Called by a connection whose client closed its end: raises ClientDisconnected with
+        /// that client's id and forgets the socket.
+        /// </summary>
+        internal void OnClientDisconnected(Socket socket)
+        {
+            int id = (int)_socketIdMapper[socket];
+            _socketIdMapper.Remove(socket);
+            if (ClientDisconnected != null)
+            {
+                ClientDisconnected(this, new TcpListenerClientDisconnectedEventArgs(id));
+            }
+        }
+
         public void AbortListener()
         {
             _abort = true;
@@ -145,7 +161,9 @@ namespace Klasses
         }
 
         /// <summary>
-        /// Setting Abort first stops the next accept from being queued.
+        /// Setting Abort first stops the next accept from being queued. Closing the listening
+        /// socket frees its port and ends the pending accept in onClientConnect, which still
+        /// reads the field.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -154,11 +172,7 @@ namespace Klasses
                 AbortListener();
                 if (_socket != null)
                 {
-                    if (_socket.Connected)
-                    {
-                        _socket.Close();
-                    }
-                    _socket = null;
+                    _socket.Close();
                 }
             }
         }
