@@ -809,13 +809,15 @@ namespace Klasses
 
                     // ExecuteScalar returns the first column of the first row, which here is the
                     // identity from the appended SELECT rather than an affected-row count.
-                    returnValue = cmd.ExecuteScalar();
+                    // Without that SELECT, an affected row means success.
+                    returnValue = (_retrieveScopeIdentity) ? cmd.ExecuteScalar() : null;
 
-                    // Success is judged only by a non-null identity being returned. With
-                    // RetrieveScopeIdentity off, this method always returns false and clears
-                    // ScopeIdentity, even when the row was inserted.
-                    if (_retrieveScopeIdentity
-                        && returnValue != null
+                    if (!_retrieveScopeIdentity)
+                    {
+                        retVal = cmd.ExecuteNonQuery() > 0;
+                        this._scopeIdentity = null;
+                    }
+                    else if (returnValue != null
                         && !Convert.IsDBNull(returnValue))
                     {
                         retVal = true;
