@@ -79,21 +79,28 @@ namespace Klasses.Tests
                 using (TcpClientConnection second = Client(port))
                 {
                     Assert.Equal(2, Next(connected));
+                    TimeSpan connectedIdle = CpuOverASecond();
                     first.Disconnect();
                     Assert.Equal(1, Next(disconnected));
 
-                    // The connection that lost its client stops reading: the process idles.
-                    Thread.Sleep(200);
-                    Process process = Process.GetCurrentProcess();
-                    TimeSpan cpu = process.TotalProcessorTime;
-                    Stopwatch clock = Stopwatch.StartNew();
-                    Thread.Sleep(1000);
-                    process.Refresh();
-                    Assert.True((process.TotalProcessorTime - cpu).TotalMilliseconds < clock.ElapsedMilliseconds / 4,
-                        "busy while idle: " + (process.TotalProcessorTime - cpu));
+                    // The connection that lost its client stops reading: the process idles as
+                    // it did with both clients connected, instead of spinning on empty reads.
+                    TimeSpan disconnectedIdle = CpuOverASecond();
+                    Assert.True(disconnectedIdle - connectedIdle < TimeSpan.FromMilliseconds(300),
+                        "busy after a disconnect: " + disconnectedIdle + " against " + connectedIdle);
                 }
                 Assert.Equal(2, Next(disconnected));
             }
+        }
+
+        private static TimeSpan CpuOverASecond()
+        {
+            Thread.Sleep(200);
+            Process process = Process.GetCurrentProcess();
+            TimeSpan start = process.TotalProcessorTime;
+            Thread.Sleep(1000);
+            process.Refresh();
+            return process.TotalProcessorTime - start;
         }
 
         [Theory]
