@@ -54,15 +54,15 @@ namespace Klasses
             if (gridView.PageCount > 0)
             {
                 int savedPageIndex = gridView.PageIndex;
-                for (int curPage = 0; curPage < gridView.PageCount; curPage++)
+                for (int curPage = 0; curPage < gridView.PageCount && !foundRow; curPage++)
                 {
-                    // Each PageIndex change moves to another page, and Rows and DataKeys are read
-                    // back for that page; the loop depends on that happening within the same
-                    // request.
+                    // Each PageIndex change moves to another page, and binding again fills Rows
+                    // and DataKeys with that page's rows.
                     gridView.PageIndex = curPage;
+                    gridView.DataBind();
                     // Bounded by both counts so a mismatch between rows and keys can never index
                     // past DataKeys.
-                    for (int curRow = 0; curRow < gridView.Rows.Count && curRow < gridView.DataKeys.Count; curRow++)
+                    for (int curRow = 0; curRow < gridView.Rows.Count && curRow < gridView.DataKeys.Count && !foundRow; curRow++)
                     {
                         // Matching uses object.Equals, so dataKey must have the same runtime type
                         // as the key value; an int 5 does not match a long 5.
@@ -76,9 +76,7 @@ namespace Klasses
                             {
                                 gridView.SelectedIndex = curRow;
                             }
-                            // The loop keeps going after a match, so a key found on several pages
-                            // leaves the grid on the last page scanned, not on the page of the
-                            // match.
+                            // The search stops at the match, leaving the grid on its page.
                             foundRow = true;
                         }
                     }
@@ -88,6 +86,7 @@ namespace Klasses
                 if (!foundRow)
                 {
                     gridView.PageIndex = savedPageIndex;
+                    gridView.DataBind();
                 }
             }
             else
@@ -736,10 +735,9 @@ namespace Klasses
             }
 
             DataColumn column;
-            // Keys are only read during the loop and existing entries are updated in place, so the
-            // enumeration is never invalidated. Only non-nullable string columns get an empty
-            // string instead of null.
-            foreach (string key in parameters.Keys)
+            // The keys are copied first, since changing an entry invalidates an enumeration of
+            // the dictionary. Only non-nullable string columns get an empty string instead of null.
+            foreach (string key in new ArrayList(parameters.Keys))
             {
                 if (dataTableDefinition.Columns.Contains(key))
                 {

@@ -644,10 +644,10 @@ namespace Klasses
 
             if (!string.IsNullOrEmpty(certificateFileName))
             {
-                X509Certificate2 x509 = new X509Certificate2();
                 // MachineKeySet keeps the private key in the machine store. This is needed when
-                // the process has no loaded user profile, as under many service accounts.
-                x509.Import(certificateFileName, certificatePassword, X509KeyStorageFlags.MachineKeySet);       
+                // the process has no loaded user profile, as under many service accounts. The
+                // constructor loads the file, as Import did; Mono refuses Import.
+                X509Certificate2 x509 = new X509Certificate2(certificateFileName, certificatePassword, X509KeyStorageFlags.MachineKeySet);
                 webRequest.ClientCertificates.Add(x509);
             }
 
