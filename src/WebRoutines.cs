@@ -504,7 +504,7 @@ namespace Klasses
             RegisterCrossBrowserScript(page);
 
             // Register the javascript and add the save button events
-            if (!page.ClientScript.IsStartupScriptRegistered("PromptToSaveScript"))
+            if (!page.ClientScript.IsStartupScriptRegistered(page.GetType(), "PromptToSaveScript"))
             {
                 // Because of the guard, only the first call per page registers the script and
                 // wires its save buttons. Later calls on the same page do nothing.

@@ -81,6 +81,19 @@ namespace Klasses.Tests
             }
         }
 
+        [Theory]
+        [InlineData("Windows CE (WinCE)", true)]
+        [InlineData("PalmOS", true)]
+        [InlineData("Pocket PC", true)]
+        [InlineData("wince", false)]
+        [InlineData("Linux", false)]
+        public void TextForPages(string platform, bool mobile)
+        {
+            Assert.Equal(mobile, WebRoutines.IsMobilePlatform(platform));
+            Assert.Equal("a<br />b<br />", WebRoutines.NewLineToHtmlBreak("a\nb\n"));
+            Assert.Equal("it\\'s a \\\\ \"x\"", WebRoutines.EscapeJavascriptString("it's a \\ \"x\""));
+        }
+
         [Fact]
         public void ConvertNullsToEmptyStringsInDataSourceOnlyForRequiredStrings()
         {
