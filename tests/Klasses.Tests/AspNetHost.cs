@@ -168,3 +168,22 @@ namespace Klasses.Tests
         }
     }
 }
+
+namespace Klasses.Tests
+{
+    /// <summary>
+    /// The test site's ObjectDataSource reads its towns here.
+    /// </summary>
+    public class TownData
+    {
+        public System.Data.DataTable GetTowns()
+        {
+            System.Data.DataTable towns = new System.Data.DataTable();
+            towns.Columns.Add("id", typeof(int));
+            towns.Columns.Add("name", typeof(string));
+            towns.Rows.Add(1, "Paris");
+            towns.Rows.Add(3, "Nice");
+            return towns;
+        }
+    }
+}

@@ -115,6 +115,37 @@ namespace Klasses.Tests
             Assert.Equal(parts[0] + "|True,1,1,Ada,Ada,Ada", second.Body);
         }
 
+        [Fact]
+        public void WebControlRoutinesOnAPage()
+        {
+            string html = System.Net.WebUtility.HtmlDecode(_site.Get("controls.aspx").Body);
+            Assert.Contains("\"found\">True,deep,True,True,False,True,True,None,Lyon,3,Paris,2<", html);
+            Assert.Contains("onfocus=\"javascript:js_waterMark_Focus('search', 'Search \\'all\\'\u00a0','watermark_textbox', 'normal_textbox')\"", html);
+            Assert.Contains("js_waterMark_Blur('city', 'City\u00a0','', 'plain')", html);
+            Assert.Contains("js_waterMark_Submit('city', 'City\u00a0','', 'plain');", html);
+            Assert.Contains("js_waterMark_Load('search', 'Search \\'all\\'\u00a0','watermark_textbox', 'normal_textbox');", html);
+            Assert.Single(Regex.Matches(html, "function js_waterMark_Focus").Cast<Match>());
+            Assert.Contains("onmouseover=\"this.childNodes[0].src='/images/over.png';\" onmouseout=\"this.childNodes[0].src='/images/out.png';\"", html);
+            Assert.Contains("onmouseover=\"this.src='/images/over2.png';\" onmouseout=\"this.src='/images/out2.png';\"", html);
+            Assert.Contains("roImage.src = '/images/over.png';", html);
+            Assert.Matches("id=\"search\"[^>]*onkeydown=\"[^\"]*getElementById\\('go'\\).click\\(\\)", html);
+            Assert.Matches("id=\"agree\"[^>]*onkeydown=\"[^\"]*getElementById\\('go'\\).click\\(\\)", html);
+            Assert.Matches("id=\"city\"[^>]*onkeydown=\"[^\"]*location=document.getElementById\\('more'\\).href", html);
+            Assert.Contains("onclick=\"go.disabled=true;__doPostBack('go','');\" id=\"go\"", html);
+            Assert.Contains("onclick=\"return confirm('Sure it\\'s \\\\ ok?');\"", html);
+            Assert.Contains("onchange=\"return confirm('Change?');\"", html);
+            Assert.Contains("onchange=\"if (this.value == '2') {if (!confirm('Pick Lyon?')) { this.selectedIndex = 0; return false; }} else if (!confirm('Really?')) { this.selectedIndex = 0; return false; }\"", html);
+            Assert.Contains("onchange=\"this.value = this.value.replace(", html);
+            Assert.Contains("onchange=\"form1.submit();\"", html);
+            Assert.Contains("onclick=\"return confirm('Delete the row?');\"", html);
+            Assert.DoesNotContain("Modify", html);
+            Assert.DoesNotContain("EXTRA", html);
+            Assert.DoesNotContain("Drop", html);
+            Assert.DoesNotContain("NOTE", html);
+            Assert.Contains("<td>made <b>here</b></td>", html);
+            Assert.Contains("<option selected=\"selected\" value=\"2\">Lyon</option>", html);
+        }
+
         [Theory]
         [InlineData("key=5", "True,1,1,-1,4")]
         [InlineData("key=2", "True,0,1,-1,1")]
