@@ -146,6 +146,13 @@ namespace Klasses.Tests
             Assert.Contains("<option selected=\"selected\" value=\"2\">Lyon</option>", html);
         }
 
+        [Fact]
+        public void RolesThroughTheConfiguredProviders()
+        {
+            Assert.Equal("Admin:1::False Sales:2::False|Sales:2:alan:True|Admin:1:alan:False Sales:2:alan:True|ada,1,Admin, Sales|Sales" +
+                "|Admin:1::False|Admin|.", _site.Get("roles.aspx").Body);
+        }
+
         [Theory]
         [InlineData("key=5", "True,1,1,-1,4")]
         [InlineData("key=2", "True,0,1,-1,1")]
