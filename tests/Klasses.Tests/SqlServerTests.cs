@@ -31,15 +31,14 @@ namespace Klasses.Tests
             }
             string server = Path.Combine(root.FullName, "stubs", "SqlServer", "bin", output.Parent.Name, "net10.0", "SqlServer.dll");
 
-            TcpListenerProbe probe = new TcpListenerProbe();
-            Port = probe.Port;
+            Port = TcpTests.FreePort();
             _server = Process.Start(new ProcessStartInfo("dotnet", "\"" + server + "\" " + Port + " \"" + _database + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
             Stopwatch clock = Stopwatch.StartNew();
-            while (!probe.CanConnect())
+            while (!CanConnect())
             {
                 Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "the stand-in did not start");
                 Thread.Sleep(100);
@@ -61,32 +60,19 @@ namespace Klasses.Tests
             File.Delete(_database);
         }
 
-        private class TcpListenerProbe
+        private bool CanConnect()
         {
-            public readonly int Port;
-
-            public TcpListenerProbe()
+            try
             {
-                Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
-                Port = ((IPEndPoint)socket.LocalEndPoint).Port;
-                socket.Close();
+                using (TcpClient client = new TcpClient())
+                {
+                    client.Connect(IPAddress.Loopback, Port);
+                    return true;
+                }
             }
-
-            public bool CanConnect()
+            catch (SocketException)
             {
-                try
-                {
-                    using (TcpClient client = new TcpClient())
-                    {
-                        client.Connect(IPAddress.Loopback, Port);
-                        return true;
-                    }
-                }
-                catch (SocketException)
-                {
-                    return false;
-                }
+                return false;
             }
         }
     }

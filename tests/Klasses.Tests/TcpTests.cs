@@ -18,7 +18,7 @@ namespace Klasses.Tests
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             Socket probe = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             probe.Bind(new IPEndPoint(IPAddress.Loopback, 0));

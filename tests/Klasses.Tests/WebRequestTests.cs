@@ -17,11 +17,7 @@ namespace Klasses.Tests
         /// </summary>
         private static string Serve(Func<string, string> send)
         {
-            Socket probe = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            probe.Bind(new IPEndPoint(IPAddress.Loopback, 0));
-            int port = ((IPEndPoint)probe.LocalEndPoint).Port;
-            probe.Close();
-            string prefix = "http://127.0.0.1:" + port + "/site/";
+            string prefix = "http://127.0.0.1:" + TcpTests.FreePort() + "/site/";
             using (HttpListener listener = new HttpListener())
             {
                 listener.Prefixes.Add(prefix);
