@@ -807,17 +807,15 @@ namespace Klasses
                         cmd.Connection.Open();
                     }
 
-                    // ExecuteScalar returns the first column of the first row, which here is the
-                    // identity from the appended SELECT rather than an affected-row count.
-                    // Without that SELECT, an affected row means success.
-                    returnValue = (_retrieveScopeIdentity) ? cmd.ExecuteScalar() : null;
-
+                    // Without the appended SELECT, an affected row means success.
                     if (!_retrieveScopeIdentity)
                     {
                         retVal = cmd.ExecuteNonQuery() > 0;
                         this._scopeIdentity = null;
                     }
-                    else if (returnValue != null
+                    // ExecuteScalar returns the first column of the first row, which here is the
+                    // identity from the appended SELECT rather than an affected-row count.
+                    else if ((returnValue = cmd.ExecuteScalar()) != null
                         && !Convert.IsDBNull(returnValue))
                     {
                         retVal = true;

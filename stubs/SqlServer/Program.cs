@@ -104,7 +104,7 @@ namespace SqlServerStandIn
         private static void Login(Reply reply)
         {
             reply.EnvChange(1, Reply.Text("master"), Reply.Text("master"));
-            reply.EnvChange(7, Reply.Collation, new byte[0]);
+            reply.EnvChange(7, new[] { (byte)Reply.Collation.Length }.Concat(Reply.Collation).ToArray(), new byte[] { 0 });
             var ack = new MemoryStream();
             ack.WriteByte(1);
             ack.Write(new byte[] { 0x74, 0, 0, 4 }, 0, 4);
@@ -313,11 +313,12 @@ namespace SqlServerStandIn
             Write(data);
         }
 
+        /// <summary>
+        /// Both values come length-prefixed, as Text gives them.
+        /// </summary>
         public void EnvChange(byte type, byte[] newValue, byte[] oldValue)
         {
-            byte[] lengthPrefixed = type == 7 ? new[] { (byte)newValue.Length }.Concat(newValue).ToArray() : newValue;
-            byte[] old = type == 7 ? new byte[] { 0 } : oldValue;
-            Token(0xE3, new[] { type }.Concat(lengthPrefixed).Concat(old).ToArray());
+            Token(0xE3, new[] { type }.Concat(newValue).Concat(oldValue).ToArray());
         }
 
         public void Done(byte token, ushort status, ushort command, long rows)
