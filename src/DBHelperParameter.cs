@@ -1,5 +1,3 @@
-using System;
-
 namespace Klasses
 {
     /// <summary>
@@ -10,16 +8,6 @@ namespace Klasses
         private string _column;
         private object _value;
         private bool _isLiteral;
-
-        /// <summary>
-        /// Initializes a parameter whose value is sent as a command parameter.
-        /// </summary>
-        /// <param name="column">The column name.</param>
-        /// <param name="value">The value of the column; null gives NULL.</param>
-        public DBHelperParameter(string column, object value)
-            : this(column, value, false)
-        {
-        }
 
         /// <summary>
         /// Initializes a parameter.

@@ -807,15 +807,22 @@ namespace Klasses
                         cmd.Connection.Open();
                     }
 
-                    // Without the appended SELECT, an affected row means success.
-                    if (!_retrieveScopeIdentity)
+                    if (_retrieveScopeIdentity)
                     {
-                        retVal = cmd.ExecuteNonQuery() > 0;
-                        this._scopeIdentity = null;
+                        // ExecuteScalar returns the first column of the first row, which here is
+                        // the identity from the appended SELECT rather than an affected-row count.
+                        returnValue = cmd.ExecuteScalar();
                     }
-                    // ExecuteScalar returns the first column of the first row, which here is the
-                    // identity from the appended SELECT rather than an affected-row count.
-                    else if ((returnValue = cmd.ExecuteScalar()) != null
+                    else
+                    {
+                        // Without the appended SELECT, an affected row means success.
+                        returnValue = null;
+                        retVal = cmd.ExecuteNonQuery() > 0;
+                    }
+
+                    // With RetrieveScopeIdentity on, success is judged by a non-null identity.
+                    if (_retrieveScopeIdentity
+                        && returnValue != null
                         && !Convert.IsDBNull(returnValue))
                     {
                         retVal = true;

@@ -1,5 +1,3 @@
-using System;
-
 namespace Klasses
 {
     /// <summary>
@@ -9,12 +7,11 @@ namespace Klasses
     public interface ICancelable
     {
         /// <summary>
-        /// Gets or sets whether or not the work has been canceled.
+        /// Gets whether or not the work has been canceled.
         /// </summary>
         bool Canceled
         {
             get;
-            set;
         }
     }
 }

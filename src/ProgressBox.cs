@@ -6,7 +6,7 @@ namespace Klasses
     /// <summary>
     /// Simple class that shows a progress box on the screen.
     /// </summary>
-    public class ProgressBox : Form, ICancelable
+    public class ProgressBox : Form
     {
         #region Class private members
         /// <summary>

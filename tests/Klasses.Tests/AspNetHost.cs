@@ -24,11 +24,8 @@ namespace Klasses.Tests
             {
                 File.Copy(assembly, Path.Combine(bin, Path.GetFileName(assembly)), true);
             }
-            SiteFolder = site;
             _host = (AspNetHost)ApplicationHost.CreateApplicationHost(typeof(AspNetHost), "/", site);
         }
-
-        public string SiteFolder { get; private set; }
 
         public Response Get(string page, string query = "", string cookie = null)
         {

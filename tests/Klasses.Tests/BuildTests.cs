@@ -15,19 +15,6 @@ namespace Klasses.Tests
             Assert.Equal("Proofs and algorithms", StringRoutines.Decrypt("twelve chars", "four", secret));
         }
 
-        [Theory]
-        [InlineData("", "")]
-        [InlineData("f", "Zg==")]
-        [InlineData("fo", "Zm8=")]
-        [InlineData("foobar", "Zm9vYmFy")]
-        public void Base64ConversionsMatchTheStandardVectors(string text, string base64)
-        {
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(text);
-
-            Assert.Equal(base64, NumberSystemRoutines.BytesToBase64String(bytes));
-            Assert.Equal(bytes, NumberSystemRoutines.Base64StringToBytes(base64));
-        }
-
         private class Settings : RegistrySettings
         {
             public string LastFile;

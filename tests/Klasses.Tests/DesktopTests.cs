@@ -202,11 +202,6 @@ namespace Klasses.Tests
             return pgrep.ExitCode == 0;
         }
 
-        private static void End(string commandLine)
-        {
-            Process.Start(new ProcessStartInfo("pkill", "-f \"" + commandLine + "\"") { UseShellExecute = false }).WaitForExit();
-        }
-
         [Fact]
         public void WaitBoxFollowsItsCaptionAndCancelsAWait()
         {
@@ -240,7 +235,6 @@ namespace Klasses.Tests
             SystemRoutines.RunCommand("/bin/sleep", "3.25", "");
             Assert.True(clock.ElapsedMilliseconds < 2000);
             Assert.True(IsRunning("sleep 3.25"));
-            End("sleep 3.25");
 
             WaitBox waiting = new WaitBox();
             waiting.Show();
@@ -258,7 +252,6 @@ namespace Klasses.Tests
                 });
             Assert.True(clock.ElapsedMilliseconds < 5000);
             Assert.True(IsRunning("sleep 9.75"));
-            End("sleep 9.75");
             waiting.Close();
             waiting.Dispose();
         }

@@ -44,14 +44,14 @@ namespace Klasses.Tests
         {
             using (OdbcHelper helper = CreatePeople())
             {
-                DbConnectionHolder shared = new DbConnectionHolder(helper.Connection);
+                System.Data.Common.DbConnection shared = helper.Connection;
                 Assert.Equal(ConnectionState.Open, helper.Connection.State);
                 Assert.Equal("Alan", helper.ExecuteScalar("SELECT name FROM people WHERE age > ?", 40));
                 Assert.Equal("Ada", helper.ExecuteString("SELECT name FROM people WHERE id = ?", 1));
                 Assert.Equal("", helper.ExecuteString("SELECT name FROM people WHERE id = ?", 9));
                 Assert.Equal(77, helper.ExecuteInteger(-1, "SELECT SUM(age) FROM people"));
                 Assert.Equal(-1, helper.ExecuteInteger(-1, "SELECT name FROM people WHERE id = ?", 1));
-                Assert.Same(shared.Connection, helper.Connection);
+                Assert.Same(shared, helper.Connection);
 
                 DataSet set = helper.ExecuteDataSet("SELECT name FROM people ORDER BY name");
                 Assert.Equal(2, set.Tables[0].Rows.Count);
@@ -67,8 +67,8 @@ namespace Klasses.Tests
                 Assert.False(helper.HasData("SELECT 1 FROM people WHERE name = ?", "Bob"));
 
                 helper.Reconnect();
-                Assert.NotSame(shared.Connection, helper.Connection);
-                Assert.Equal(ConnectionState.Closed, shared.Connection.State);
+                Assert.NotSame(shared, helper.Connection);
+                Assert.Equal(ConnectionState.Closed, shared.State);
                 Assert.Equal(2L, Convert.ToInt64(helper.ExecuteScalar("SELECT COUNT(*) FROM people")));
                 helper.Disconnect();
                 Assert.Null(helper.Connection);
@@ -82,16 +82,6 @@ namespace Klasses.Tests
                 Assert.Null(perCall.Connection);
                 perCall.Connect();
                 Assert.NotNull(perCall.Connection);
-            }
-        }
-
-        private class DbConnectionHolder
-        {
-            public readonly System.Data.Common.DbConnection Connection;
-
-            public DbConnectionHolder(System.Data.Common.DbConnection connection)
-            {
-                Connection = connection;
             }
         }
 
@@ -113,9 +103,9 @@ namespace Klasses.Tests
 
                 helper.RetrieveScopeIdentity = false;
                 Assert.True(helper.ExecuteInsert("people",
-                    new DBHelperParameter("name", "Barbara"),
+                    new DBHelperParameter("name", "Barbara", false),
                     new DBHelperParameter("age", "20 * 3", true),
-                    new DBHelperParameter("note", null)));
+                    new DBHelperParameter("note", null, false)));
                 Assert.Null(helper.ScopeIdentity);
                 Hashtable barbara = helper.ExecuteRow("SELECT age, note FROM people WHERE name = ?", "Barbara");
                 Assert.Equal(60, Convert.ToInt32(barbara["age"]));
@@ -129,11 +119,11 @@ namespace Klasses.Tests
                 Assert.Equal("pioneer", helper.ExecuteString("SELECT note FROM people WHERE id = 1"));
                 Assert.Equal(37, helper.ExecuteInteger(0, "SELECT age FROM people WHERE id = 1"));
                 Assert.True(helper.ExecuteUpdate("people", "id", 2,
-                    new DBHelperParameter("name", "Alan T."),
-                    new DBHelperParameter("note", null),
+                    new DBHelperParameter("name", "Alan T.", false),
+                    new DBHelperParameter("note", null, false),
                     new DBHelperParameter("age", "age * 2", true)));
                 Assert.Equal("Alan T.|82", helper.ExecuteString("SELECT name || '|' || age FROM people WHERE id = 2"));
-                Assert.False(helper.ExecuteUpdate("people", "id", 99, new DBHelperParameter("name", "nobody")));
+                Assert.False(helper.ExecuteUpdate("people", "id", 99, new DBHelperParameter("name", "nobody", false)));
 
                 Assert.Equal(1, helper.ExecuteDelete("people", "id", 3));
                 Assert.Equal(0, helper.ExecuteDelete("people", "id", 3));

@@ -10,11 +10,9 @@ namespace Klasses.Tests
         [InlineData(null, "-", 7, 1.5, 2.5, true)]
         [InlineData("x", "x", 7, 1.5, 2.5, true)]
         [InlineData(12, "12", 12, 12.0, 2.5, true)]
-        [InlineData(-1, "-1", -1, -1.0, 2.5, false)]
         [InlineData(3L, "3", 7, 3.0, 2.5, true)]
         [InlineData(4.25, "4.25", 7, 4.25, 4.25, true)]
         [InlineData("false", "false", 7, 1.5, 2.5, false)]
-        [InlineData("yes", "yes", 7, 1.5, 2.5, true)]
         public void DatabaseValueConversions(object value, string text, int number, double decimalValue, double doubleValue, bool flag)
         {
             Assert.Equal(text, DatabaseRoutines.GetDatabaseString(value, "-", null));

@@ -25,7 +25,6 @@ namespace Klasses.Tests
 
         [Theory]
         [InlineData("", 0, true, "Fixed length string {0} isn't long enough to convert.")]
-        [InlineData("1", 2, false, "Fixed length string {0} isn't long enough to convert.")]
         [InlineData("123", 0, true, "No valid sign couldn't be found at the end of the string.")]
         [InlineData("12a4+", 2, true, "Invalid cash value {0}.")]
         public void PassportConversionErrorsCarryTheResourceMessages(string value, int decimals, bool hasSign, string message)

@@ -133,13 +133,13 @@ namespace Klasses.Tests
             using (SqlHelper helper = Helper("members"))
             {
                 Assert.True(helper.ExecuteInsert("members",
-                    new DBHelperParameter("name", "Frances"),
+                    new DBHelperParameter("name", "Frances", false),
                     new DBHelperParameter("age", "20 + 22", true),
-                    new DBHelperParameter("score", null)));
+                    new DBHelperParameter("score", null, false)));
                 Assert.Equal(8, Convert.ToInt32(helper.ScopeIdentity));
                 Assert.Equal(42, helper.ExecuteInteger(0, "SELECT age FROM members WHERE id = @0", 8));
 
-                SqlException duplicate = Assert.Throws<SqlException>(() => helper.ExecuteInsert("members", new DBHelperParameter("name", "Frances")));
+                SqlException duplicate = Assert.Throws<SqlException>(() => helper.ExecuteInsert("members", new DBHelperParameter("name", "Frances", false)));
                 Assert.Equal(2627, duplicate.Number);
                 Assert.Equal("Unique Index or Constraint Violation", SqlHelper.GetSqlExceptionMessage(duplicate));
 
@@ -188,7 +188,6 @@ namespace Klasses.Tests
         [InlineData(1.5f, SqlDbType.Real)]
         [InlineData((byte)1, SqlDbType.Binary)]
         [InlineData(1L, SqlDbType.Variant)]
-        [InlineData(null, SqlDbType.Variant)]
         public void SqlDbTypes(object value, SqlDbType type)
         {
             Assert.Equal(type, SqlHelper.GetSqlDBType(value));

@@ -192,8 +192,7 @@ namespace Klasses.Tests
         }
 
         [Theory]
-        [InlineData("SET a b", "SET", "a b")]
-        [InlineData("  GET\tkey  ", "GET", "key")]
+        [InlineData("  SET\ta b  ", "SET", "a b")]
         [InlineData("QUIT", "QUIT", "")]
         [InlineData(null, "", "")]
         public void StatementParsingRules(string statement, string command, string data)

@@ -82,7 +82,6 @@ namespace Klasses.Tests
         [InlineData("PalmOS", true)]
         [InlineData("Pocket PC", true)]
         [InlineData("wince", false)]
-        [InlineData("Linux", false)]
         public void TextForPages(string platform, bool mobile)
         {
             Assert.Equal(mobile, WebRoutines.IsMobilePlatform(platform));

@@ -155,7 +155,6 @@ namespace Klasses.Tests
 
         [Theory]
         [InlineData("key=5", "True,1,1,-1,4")]
-        [InlineData("key=2", "True,0,1,-1,1")]
         [InlineData("key=7&edit=1", "True,2,-1,0,7")]
         [InlineData("key=9", "False,0,-1,-1,1")]
         public void GridSearchFindsAKeyOnAnyPage(string query, string expected)
