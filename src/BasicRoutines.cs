@@ -419,6 +419,8 @@ namespace Klasses
 								width = graphics.MeasureString(outputItem, cols[count1].Font).Width;
 							}
 
+							outputItems[count1] = outputItem;
+
 							destRects[count1] = new RectangleF(
 								leftCoordinate + x + (cols[count1].Width - width),
 								y,

@@ -116,7 +116,7 @@ namespace Klasses
         /// Thrown when <c>fileName</c> is null or an empty string.</exception>
         public DelimitedFileReader(string fileName, Encoding enc,
             char delimiter)
-            : this(new FileStream(fileName, FileMode.Open), enc, delimiter)
+            : this(new FileStream(fileName, FileMode.Open, FileAccess.Read), enc, delimiter)
         {
         }
         #endregion

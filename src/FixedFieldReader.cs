@@ -71,7 +71,7 @@ namespace Klasses
         /// closed by this reader.
         /// </summary>
         public FixedFieldReader(string fileName, Encoding enc)
-            : this(new FileStream(fileName, FileMode.Open), enc)
+            : this(new FileStream(fileName, FileMode.Open, FileAccess.Read), enc)
         {
             // empty body
         }

@@ -28,6 +28,7 @@ namespace Klasses
             set
             {
                 startColor = value; 
+                PaintGradient();
             }
         }
 
@@ -43,6 +44,7 @@ namespace Klasses
             set
             {
                 endColor = value;
+                PaintGradient();
             }
         }
         #endregion
@@ -63,12 +65,12 @@ namespace Klasses
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            // The background bitmap is rebuilt at the current size on every paint, so resizing is
-            // picked up.
-            PaintGradient();
-            // Invalidate inside OnPaint asks for another repaint, so painting repeats continuously,
-            // each paint after the one before it ends.
-            Invalidate();
+            // The background bitmap is rebuilt when the panel's size has changed since it was
+            // made, so resizing is picked up; the new bitmap asks for one more paint.
+            if (BackgroundImage == null || BackgroundImage.Size != Size)
+            {
+                PaintGradient();
+            }
             base.OnPaint(e);
         }
         #endregion

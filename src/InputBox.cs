@@ -255,9 +255,10 @@ namespace Klasses
 		private void lblCaption_TextChanged(object sender, System.EventArgs e)
 		{
 			// The form follows the caption size, so a 300-pixel-wide caption gives a
-			// 332-pixel-wide form. The label's own size catches up with its text only after
-			// this event, so the size that the text needs is read.
-			this.Width = this.lblCaption.PreferredSize.Width + 32;
+			// 332-pixel-wide form, but never narrower than MinimumSize, which keeps OK and
+			// Cancel on it. The label's own size catches up with its text only after this
+			// event, so the size that the text needs is read.
+			this.Width = Math.Max(this.MinimumSize.Width, this.lblCaption.PreferredSize.Width + 32);
 			this.Height = this.lblCaption.PreferredSize.Height + 128;
 		}
     }

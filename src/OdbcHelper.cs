@@ -131,7 +131,7 @@ namespace Klasses
         public static OdbcType GetOdbcType(object value)
         {
             // These are exact type tests. Null, long, short, Guid and byte[] match none of them
-            // and throw DatabaseHelperException, while a single byte maps to Binary.
+            // and throw DatabaseHelperException, while a single byte maps to TinyInt.
             OdbcType type = OdbcType.Binary;
             if (value is string)
             {
@@ -167,7 +167,7 @@ namespace Klasses
             }
             else if (value is byte)
             {
-                type = OdbcType.Binary;
+                type = OdbcType.TinyInt;
             }
             else
             {

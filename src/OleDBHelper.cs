@@ -166,7 +166,7 @@ namespace Klasses
             }
             if (value is byte)
             {
-                retVal = OleDbType.Binary;
+                retVal = OleDbType.UnsignedTinyInt;
             }
             if (value is Guid)
             {

@@ -87,7 +87,7 @@ namespace Klasses
 			else if (value is Single)
 				type = SqlDbType.Real;
 			else if (value is Byte)
-				type = SqlDbType.Binary;
+				type = SqlDbType.TinyInt;
 
 			return type;
 		}

@@ -77,8 +77,9 @@ namespace Klasses
 				int bufferLen = this._socket.EndReceive(syncResult);
 				if (bufferLen == 0)
 				{
-					// The client closed its end, so reading ends here.
+					// The client closed its end, so reading ends here and this end is closed too.
 					_listener.OnClientDisconnected(this._socket);
+					this._socket.Close();
 					return;
 				}
 				this._requests += System.Text.ASCIIEncoding.ASCII.GetString(this._buffer, 0, bufferLen);

@@ -733,9 +733,11 @@ namespace Klasses.Excel {
         [XmlIgnore]
         public Style Style;
 
+        private string styleId;
+
         /// <summary>
-        /// StyleID comes from the linked Style at serialization time; the setter ignores read
-        /// values, so a loaded cell's style link is lost.
+        /// StyleID comes from the linked Style at serialization time; a cell without one, such as
+        /// a loaded cell, keeps the StyleID that it was read with.
         /// </summary>
         [XmlAttribute(Namespace = ExcelXml.NamespaceSS, AttributeName = "StyleID")]
         public string StyleId
@@ -743,10 +745,10 @@ namespace Klasses.Excel {
             get
             {
                 if (Style == null)
-                    return (null);
+                    return (styleId);
                 return (Style.Id);
             }
-            set { }
+            set { styleId = value; }
         }
 
         [XmlElement("Data")]

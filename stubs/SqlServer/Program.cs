@@ -59,15 +59,24 @@ namespace SqlServerStandIn
                             return;
                         }
                         var reply = new Reply();
-                        switch (type)
+                        try
                         {
-                            case 0x12: PreLogin(tds); continue;
-                            case 0x10: Login(reply); break;
-                            case 0x01: Batch(sqlite, message, reply); break;
-                            case 0x03: Rpc(sqlite, message, reply); break;
-                            case 0x0E: reply.Done(0xFD, 0, 0, 0); break; // transaction requests
-                            case 0x06: reply.Done(0xFD, 0x0020, 0, 0); break; // attention
-                            default: throw new InvalidDataException("TDS packet type " + type);
+                            switch (type)
+                            {
+                                case 0x12: PreLogin(tds); continue;
+                                case 0x10: Login(reply); break;
+                                case 0x01: Batch(sqlite, message, reply); break;
+                                case 0x03: Rpc(sqlite, message, reply); break;
+                                case 0x06: reply.Done(0xFD, 0x0020, 0, 0); break; // attention
+                                default: throw new InvalidDataException("TDS packet type " + type);
+                            }
+                        }
+                        catch (InvalidDataException e)
+                        {
+                            // A request that it cannot read gets an error, and the connection goes on.
+                            reply = new Reply();
+                            reply.Error(50000, e.Message);
+                            reply.Done(0xFD, 0x0002, 0, 0);
                         }
                         tds.Write(0x04, reply.ToArray());
                     }
@@ -374,8 +383,7 @@ namespace SqlServerStandIn
                         }
                         if (type == 0x26)
                         {
-                            return length == 1 ? bytes[0] : length == 2 ? BitConverter.ToInt16(bytes, 0)
-                                : length == 4 ? BitConverter.ToInt32(bytes, 0) : (object)BitConverter.ToInt64(bytes, 0);
+                            return Integer(bytes);
                         }
                         if (type == 0x68)
                         {
@@ -419,9 +427,40 @@ namespace SqlServerStandIn
                 case 0xA5: // BIGVARBINARY
                 case 0xAD: // BIGBINARY
                     return Sized(reader, reader.ReadUInt16());
+                case 0x62: // SSVARIANT: the value of its base type, after that type's properties
+                    {
+                        reader.ReadInt32(); // max length
+                        int length = reader.ReadInt32();
+                        if (length == 0)
+                        {
+                            return null;
+                        }
+                        byte baseType = reader.ReadByte();
+                        byte propertyLength = reader.ReadByte();
+                        reader.ReadBytes(propertyLength);
+                        byte[] bytes = reader.ReadBytes(length - 2 - propertyLength);
+                        switch (baseType)
+                        {
+                            case 0x34: // INT2
+                            case 0x7F: // INT8
+                                return Integer(bytes);
+                            case 0x24: // GUID
+                                return new Guid(bytes);
+                            case 0xA5: // BIGVARBINARY
+                                return bytes;
+                            default:
+                                throw new InvalidDataException("sql_variant of type " + baseType);
+                        }
+                    }
                 default:
                     throw new InvalidDataException("parameter type " + type);
             }
+        }
+
+        private static object Integer(byte[] bytes)
+        {
+            return bytes.Length == 1 ? bytes[0] : bytes.Length == 2 ? BitConverter.ToInt16(bytes, 0)
+                : bytes.Length == 4 ? BitConverter.ToInt32(bytes, 0) : (object)BitConverter.ToInt64(bytes, 0);
         }
 
         private static byte[] Sized(BinaryReader reader, ushort maxLength)

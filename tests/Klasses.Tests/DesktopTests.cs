@@ -133,8 +133,11 @@ namespace Klasses.Tests
             Drive(() => ok = box.ExecuteInputBox("Customer", "Name:", ""),
                 () =>
                 {
+                    // A short caption leaves the form wide enough for OK and Cancel.
+                    Button okButton = ButtonOf(box, "OK");
+                    Assert.InRange(okButton.Left, 0, box.ClientSize.Width - okButton.Width);
                     box.Controls.OfType<TextBox>().Single().Text = "   ";
-                    Click(ButtonOf(box, "OK"));
+                    Click(okButton);
                     return true;
                 },
                 () => (messageBox = ModalOver(box)) != null,
@@ -256,6 +259,11 @@ namespace Klasses.Tests
             waiting.Dispose();
         }
 
+        private static void AssertNear(Color expected, Color actual)
+        {
+            Assert.True(Math.Abs(expected.R - actual.R) < 16 && Math.Abs(expected.G - actual.G) < 16 && Math.Abs(expected.B - actual.B) < 16, actual.ToString());
+        }
+
         [Fact]
         public void GradientPanelPaintsFromStartToEndColor()
         {
@@ -264,19 +272,45 @@ namespace Klasses.Tests
             panel.StartColor = Color.Red;
             panel.EndColor = Color.Blue;
             panel.Size = new Size(120, 60);
-            form.Controls.Add(panel);
+            GradientPanel second = new GradientPanel();
+            second.StartColor = Color.Lime;
+            second.EndColor = Color.Lime;
+            second.Bounds = new Rectangle(130, 0, 60, 60);
+            form.Controls.AddRange(new Control[] { panel, second });
+            int paints = 0;
+            panel.Paint += delegate { paints++; };
+            Stopwatch idle = new Stopwatch();
             Drive(() => Application.Run(form),
-                () => panel.BackgroundImage.Size == panel.Size,
                 () =>
                 {
-                    Bitmap image = (Bitmap)panel.BackgroundImage;
-                    Assert.Equal(panel.Size, image.Size);
-                    Color topLeft = image.GetPixel(0, 0);
-                    Color bottomRight = image.GetPixel(119, 59);
-                    Color middle = image.GetPixel(60, 30);
-                    Assert.True(topLeft.R > 240 && topLeft.B < 15, topLeft.ToString());
-                    Assert.True(bottomRight.B > 240 && bottomRight.R < 15, bottomRight.ToString());
-                    Assert.InRange(middle.R, 100, 155);
+                    idle.Start();
+                    paints = 0;
+                    return form.Visible;
+                },
+                () => idle.ElapsedMilliseconds > 500,
+                () =>
+                {
+                    // Idle, the panel paints a handful of times at most, and both panels show.
+                    Assert.InRange(paints, 0, 5);
+                    using (Bitmap screen = new Bitmap(form.ClientSize.Width, form.ClientSize.Height))
+                    {
+                        using (Graphics g = Graphics.FromImage(screen))
+                        {
+                            g.CopyFromScreen(form.PointToScreen(Point.Empty), Point.Empty, screen.Size);
+                        }
+                        AssertNear(Color.Red, screen.GetPixel(1, 1));
+                        AssertNear(Color.Blue, screen.GetPixel(118, 58));
+                        Assert.InRange(screen.GetPixel(60, 30).R, 100, 155);
+                        AssertNear(Color.Lime, screen.GetPixel(160, 30));
+                    }
+                    panel.StartColor = Color.Lime;
+                    AssertNear(Color.Lime, ((Bitmap)panel.BackgroundImage).GetPixel(0, 0));
+                    panel.Size = new Size(200, 80);
+                    return true;
+                },
+                () => panel.BackgroundImage.Size == new Size(200, 80),
+                () =>
+                {
                     form.Close();
                     return true;
                 });

@@ -120,6 +120,8 @@ namespace Klasses.Tests
         public void DelimitedFileReaderReadsLines()
         {
             string fileName = Write("data.tsv", "a\tb\t\n\nc\n");
+            // Another reader holds the file and lets it only be read.
+            using (new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (DelimitedFileReader reader = new DelimitedFileReader(fileName, DelimitedFileReader.DefaultDelimiter))
             {
                 Assert.Equal(new[] { "a", "b", "" }, reader.GetDelimitedLine());
@@ -158,6 +160,7 @@ namespace Klasses.Tests
             string fileName = Write("fixed.txt", "ABCDEFG\n\nXYZ12\nHIJKL\n");
             int[] lengths = { 3, 2 };
             string[] names = { "code", "num" };
+            using (new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (FixedFieldReader reader = new FixedFieldReader(fileName))
             {
                 FixedFieldLineData line = reader.ReadFixedFieldLineData(lengths);
@@ -221,6 +224,8 @@ namespace Klasses.Tests
             Assert.Equal(3, back.Table.Rows.Count);
             Assert.Equal("36", back.Table.Rows[1].Cells[1].Data.Value);
             Assert.Equal("Number", back.Table.Rows[1].Cells[1].Data.Type);
+            Assert.Equal("s7", back.Table.Rows[1].Cells[1].StyleId);
+            Assert.Contains("<Cell ss:StyleID=\"s7\"><Data ss:Type=\"Number\">36</Data>", loaded.Serialize());
             Assert.Equal("Ada", back.Table.Rows[1].Cells[0].Data.Value);
             Assert.Equal(3, loaded.Workbook.Styles.Styles.Count);
             Assert.Equal(string.Empty, back.WorksheetOptions.FreePanes);

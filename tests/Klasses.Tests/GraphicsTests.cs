@@ -91,6 +91,26 @@ namespace Klasses.Tests
                 // The right-aligned column ends at its right edge: ink near x = 190, none past it.
                 Assert.True(HasInk(page, 150, 190, 10, 10 + (int)lineHeight));
                 Assert.False(HasInk(page, 191, 300, 0, 300));
+
+                // A value wider than its right-aligned column shows its right end.
+                string wide = "1234567890123456.42";
+                string end = wide;
+                while (g.MeasureString(end, font).Width > 60)
+                {
+                    end = end.Substring(1);
+                }
+                Assert.Equal(Drawn(end, font), Drawn(wide, font));
+            }
+        }
+
+        private static byte[] Drawn(string value, Font font)
+        {
+            using (Bitmap cell = new Bitmap(80, 30))
+            using (Graphics g = Graphics.FromImage(cell))
+            {
+                g.Clear(Color.White);
+                GraphicsRoutines.DrawColumns(g, 0, 0, 0, new ColumnDrawingData(font, Brushes.Black, 60, new[] { value }, true));
+                return GraphicsRoutines.ImageToBytes(cell, ImageFormat.Png);
             }
         }
 

@@ -136,7 +136,7 @@ namespace Klasses.Tests
         {
             using (OdbcHelper helper = CreatePeople())
             {
-                System.Data.Common.DbDataAdapter adapter = helper.GetDataAdapter("SELECT id, name, age FROM people WHERE age > ?", 30);
+                System.Data.Common.DbDataAdapter adapter = helper.GetDataAdapter("SELECT id, name, age FROM people WHERE age > ?", (byte)30);
                 DataTable table = new DataTable();
                 adapter.Fill(table);
                 Assert.Equal(2, table.Rows.Count);
@@ -153,7 +153,7 @@ namespace Klasses.Tests
         [InlineData('c', OdbcType.Char, OleDbType.Char)]
         [InlineData(1.5, OdbcType.Double, OleDbType.Double)]
         [InlineData(1.5f, OdbcType.Real, OleDbType.Single)]
-        [InlineData((byte)1, OdbcType.Binary, OleDbType.Binary)]
+        [InlineData((byte)1, OdbcType.TinyInt, OleDbType.UnsignedTinyInt)]
         [InlineData(1L, null, OleDbType.Variant)]
         public void ProviderTypes(object value, OdbcType? odbcType, OleDbType oleDbType)
         {

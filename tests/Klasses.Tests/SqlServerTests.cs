@@ -123,6 +123,12 @@ namespace Klasses.Tests
                 DataTable filled = new DataTable();
                 helper.GetDataAdapter("SELECT name FROM people WHERE age < @0 AND name <> @1", 33, "Ada").Fill(filled);
                 Assert.Equal(2, filled.Rows.Count);
+                filled = new DataTable();
+                helper.GetDataAdapter("SELECT name FROM people WHERE id = @0 OR id = @1", 5L, (short)6).Fill(filled);
+                Assert.Equal(2, filled.Rows.Count);
+                filled = new DataTable();
+                helper.GetDataAdapter("SELECT name FROM people WHERE @0 IS NULL AND age = @1", null, (byte)36).Fill(filled);
+                Assert.Equal("Ken", Assert.Single(filled.Select())["name"]);
                 Assert.Contains("people", helper.GetTableList());
             }
         }
@@ -186,7 +192,7 @@ namespace Klasses.Tests
         [InlineData('c', SqlDbType.Char)]
         [InlineData(1.5, SqlDbType.Float)]
         [InlineData(1.5f, SqlDbType.Real)]
-        [InlineData((byte)1, SqlDbType.Binary)]
+        [InlineData((byte)1, SqlDbType.TinyInt)]
         [InlineData(1L, SqlDbType.Variant)]
         public void SqlDbTypes(object value, SqlDbType type)
         {

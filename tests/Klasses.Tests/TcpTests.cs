@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -49,10 +51,12 @@ namespace Klasses.Tests
             BlockingCollection<int> connected = new BlockingCollection<int>();
             BlockingCollection<int> disconnected = new BlockingCollection<int>();
             BlockingCollection<TcpStatementParser> received = new BlockingCollection<TcpStatementParser>();
+            // The test keeps its connections, as a server may.
+            BlockingCollection<TcpConnection> connections = new BlockingCollection<TcpConnection>();
             using (TcpListener listener = new TcpListener(port))
             {
                 listener.WroteToLog += (s, e) => log.Add(e.LogText);
-                listener.ClientConnected += (s, e) => connected.Add(e.Connection.Id);
+                listener.ClientConnected += (s, e) => { connected.Add(e.Connection.Id); connections.Add(e.Connection); };
                 listener.ClientDisconnected += (s, e) => disconnected.Add(e.Id);
                 listener.DataReceived += (s, e) =>
                 {
@@ -82,6 +86,9 @@ namespace Klasses.Tests
                     TimeSpan connectedIdle = CpuOverASecond();
                     first.Disconnect();
                     Assert.Equal(1, Next(disconnected));
+                    // The server closes its end too: no socket on the port is left in CLOSE_WAIT.
+                    Assert.True(SpinWait.SpinUntil(() => !File.ReadAllLines("/proc/net/tcp").Any(line =>
+                        line.Contains(":" + port.ToString("X4") + " ") && line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[3] == "08"), Wait));
 
                     // The connection that lost its client stops reading: the process idles as
                     // it did with both clients connected, instead of spinning on empty reads.
