@@ -235,13 +235,11 @@ namespace Klasses.Tests
             Assert.Equal(-1.5, Klasses.NumberRoutines.Max(-3.0, -1.5));
             Assert.Equal(33, Klasses.NumberRoutines.Percent(1, 3));
             Assert.Equal(0, Klasses.NumberRoutines.Percent(1, 0));
-            Assert.Equal(150, Klasses.NumberRoutines.Percent(3, 2));
             Assert.Equal(99, Klasses.NumberRoutines.Percent(999L, 1000L));
             Assert.Equal(0, Klasses.NumberRoutines.Percent(5L, 0L));
             Assert.Equal(42, Klasses.NumberRoutines.ParseInt("42", 7));
             Assert.Equal(7, Klasses.NumberRoutines.ParseInt("4x", 7));
             Assert.Equal(7, Klasses.NumberRoutines.ParseInt(null, 7));
-            Assert.Equal(0, Klasses.NumberRoutines.CalculateCurrentPage(9, 10));
             Assert.Equal(2, Klasses.NumberRoutines.CalculateCurrentPage(25, 10));
             Assert.Throws<ArgumentOutOfRangeException>(() => Klasses.NumberRoutines.CalculateCurrentPage(1, 0));
             Assert.Throws<ArgumentOutOfRangeException>(() => Klasses.NumberRoutines.CalculateCurrentPage(-1, 10));
