@@ -263,6 +263,7 @@ namespace Klasses
 				resizedImage = new Bitmap(indexedImage.Width, indexedImage.Height);
 				resizedGraphics = Graphics.FromImage(resizedImage);
 				resizedGraphics.DrawImage(indexedImage, 0, 0);
+				indexedImage.Dispose();
 			}
 			else
 			{
@@ -299,6 +300,7 @@ namespace Klasses
 				yTranslate,
 				destImageWidth,
 				destImageHeight);
+			resizedGraphics.Dispose();
 
 			return resizedImage;
 		}

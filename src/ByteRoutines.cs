@@ -24,12 +24,13 @@ namespace Klasses
 			byte[] vectors = unicodeEncoding.GetBytes(vector);
 
 			MemoryStream memoryStream = new MemoryStream();
-			TripleDESCryptoServiceProvider tdsp = new TripleDESCryptoServiceProvider();
-			ICryptoTransform iCryptoTransform = tdsp.CreateEncryptor(keys, vectors);
-			CryptoStream cryptoStream = new CryptoStream(memoryStream, iCryptoTransform, CryptoStreamMode.Write);
-
-			cryptoStream.Write(data, 0, data.Length);
-			cryptoStream.FlushFinalBlock();
+			using (TripleDESCryptoServiceProvider tdsp = new TripleDESCryptoServiceProvider())
+			using (ICryptoTransform iCryptoTransform = tdsp.CreateEncryptor(keys, vectors))
+			using (CryptoStream cryptoStream = new CryptoStream(memoryStream, iCryptoTransform, CryptoStreamMode.Write))
+			{
+				cryptoStream.Write(data, 0, data.Length);
+				cryptoStream.FlushFinalBlock();
+			}
 
 			return memoryStream.ToArray();
 		}
@@ -46,13 +47,13 @@ namespace Klasses
 			byte[] vectors = unicodeEncoding.GetBytes(vector);
 
 			MemoryStream memoryStream = new MemoryStream();
-			TripleDESCryptoServiceProvider tdsp = new TripleDESCryptoServiceProvider();
-
-			ICryptoTransform iCryptoTransform = tdsp.CreateDecryptor(keys, vectors);
-			CryptoStream cryptoStream = new CryptoStream(memoryStream, iCryptoTransform, CryptoStreamMode.Write);
-
-			cryptoStream.Write(dataToDecode, 0, dataToDecode.Length);
-			cryptoStream.FlushFinalBlock();
+			using (TripleDESCryptoServiceProvider tdsp = new TripleDESCryptoServiceProvider())
+			using (ICryptoTransform iCryptoTransform = tdsp.CreateDecryptor(keys, vectors))
+			using (CryptoStream cryptoStream = new CryptoStream(memoryStream, iCryptoTransform, CryptoStreamMode.Write))
+			{
+				cryptoStream.Write(dataToDecode, 0, dataToDecode.Length);
+				cryptoStream.FlushFinalBlock();
+			}
 
 			return memoryStream.ToArray();
 		}

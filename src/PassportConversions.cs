@@ -63,10 +63,9 @@ namespace Klasses
             {
                 if (StringRoutines.IsDigit(value[i]))
                 {
-                    // The accumulation is unchecked, so a string of more than 10 digits can
-                    // silently overflow int.
-                    retVal *= 10;
-                    retVal += value[i] - '0';
+                    // The accumulation is checked, so a value beyond int's range throws
+                    // OverflowException rather than wrapping.
+                    retVal = checked(retVal * 10 + (value[i] - '0'));
                 }
                 else
                 {

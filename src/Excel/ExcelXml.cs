@@ -35,7 +35,7 @@ namespace Klasses.Excel {
             {
                 // The writer is not wrapped in a using block; it is flushed before the buffer is
                 // read, since otherwise the stream could still be missing its final bytes.
-                XmlTextWriter oWriter = new XmlTextWriter(oStream, Encoding.ASCII);
+                XmlTextWriter oWriter = new XmlTextWriter(oStream, new UTF8Encoding(false));
                 if(indented)
                     oWriter.Formatting = Formatting.Indented;
                 // Style IDs must be assigned before serializing, because each cell writes its
@@ -51,7 +51,7 @@ namespace Klasses.Excel {
                 xd.PreserveWhitespace = true;
                 // The output is reloaded as a document so the processing instruction can be placed
                 // after the XML declaration, which is the first child.
-                xd.LoadXml(Encoding.ASCII.GetString(oStream.ToArray()));
+                xd.LoadXml(Encoding.UTF8.GetString(oStream.ToArray()));
                 // The mso-application instruction tells the shell to open the file as a
                 // spreadsheet rather than as generic XML.
                 xd.InsertAfter(xd.CreateProcessingInstruction("mso-application", "progid=\"Excel.Sheet\""), xd.FirstChild);
@@ -96,7 +96,7 @@ namespace Klasses.Excel {
 
         /// <summary>
         /// Unlike the string overload, this writes no mso-application instruction and uses the
-        /// system default encoding rather than ASCII.
+        /// system default encoding rather than UTF-8.
         /// </summary>
         public void Serialize(string fileName, Boolean indented)
         {
@@ -770,15 +770,17 @@ namespace Klasses.Excel {
         {
             Cell cell = new Cell();
             cell.Style = style;
-            // Booleans are written as 1 and 0; a null value leaves Data.Value null but still gets
-            // a type.
+            // Booleans are written as 1 and 0, dates and numbers in the spreadsheet's own
+            // culture-independent forms; a null value leaves Data.Value null but still gets a type.
             Boolean isBool = value is bool;
             if (value != null)
             {
                 if (isBool)
                     cell.Data.Value = (bool)value ? "1" : "0";
+                else if (value is DateTime)
+                    cell.Data.Value = ((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
                 else
-                    cell.Data.Value = value.ToString();
+                    cell.Data.Value = Convert.ToString(value, CultureInfo.InvariantCulture);
             }
             // An explicit dataType overrides detection. Types other than Int32, double, decimal,
             // bool and DateTime, such as long or float, fall back to String.

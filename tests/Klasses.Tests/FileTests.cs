@@ -199,17 +199,20 @@ namespace Klasses.Tests
             sheet.Table.Columns.Add(new Column(80));
             sheet.Table.Rows.Add(new Row(new Cell("Name", bold), new Cell("Age", bold), new Cell("Member", bold)));
             sheet.Table.Rows.Add(new Row(Cell.FromObject("Ada"), Cell.FromObject(36, named), Cell.FromObject(true)));
-            sheet.Table.Rows.Add(new Row(Cell.FromObject(new DateTime(2020, 1, 2)), Cell.FromObject(2.5m), Cell.FromObject(5L)));
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            sheet.Table.Rows.Add(new Row(Cell.FromObject(new DateTime(2020, 1, 2)), Cell.FromObject(2.5m), Cell.FromObject(5L), Cell.FromObject("Zoë")));
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             sheet.FreezeTopRow();
             excel.Workbook.Worksheets.Add(sheet);
 
             string text = excel.Serialize();
-            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"us-ascii\"?><?mso-application progid=\"Excel.Sheet\"?><Workbook", text);
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?><?mso-application progid=\"Excel.Sheet\"?><Workbook", text);
+            Assert.Contains("<Row><Cell><Data ss:Type=\"DateTime\">2020-01-02T00:00:00.000</Data></Cell><Cell><Data ss:Type=\"Number\">2.5</Data></Cell><Cell><Data ss:Type=\"String\">5</Data></Cell><Cell><Data ss:Type=\"String\">Zoë</Data>", text);
             Assert.Contains("<Style ss:ID=\"s8\">", text);
             Assert.Contains("<Style ss:ID=\"Default\">", text);
             Assert.Contains("<Cell ss:StyleID=\"s7\"><Data ss:Type=\"Number\">36</Data>", text);
             Assert.Contains("<Data ss:Type=\"Boolean\">1</Data>", text);
-            Assert.Contains("<Data ss:Type=\"String\">5</Data>", text);
             Assert.Contains("<FreezePanes />", text);
             Assert.DoesNotContain("\n", text);
             string indented = excel.Serialize(true);
