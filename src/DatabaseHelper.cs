@@ -413,10 +413,10 @@ namespace Klasses
         /// </returns>
         public int GetLastId(string table, string idField)
         {
-            // Table and column names are concatenated straight into the SQL. The cast throws if
-            // MAX returns DBNull for an empty table, or a non-int type such as a long or a
-            // decimal.
-            return (int)ExecuteScalar("SELECT MAX(" + idField + ") FROM " + table);
+            // Table and column names are concatenated straight into the SQL. An empty table gives
+            // DBNull and so 0; a long or decimal id is converted, and throws if it exceeds int.
+            object lastId = ExecuteScalar("SELECT MAX(" + idField + ") FROM " + table);
+            return Convert.IsDBNull(lastId) ? 0 : Convert.ToInt32(lastId, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -1386,15 +1386,15 @@ namespace Klasses
             object scalar = ExecuteScalar(commandText, values);
 
             // Only int and long results are accepted; any other type, DBNull or null returns
-            // defaultValue. A long cast to int is unchecked and wraps on overflow, for example
-            // 2147483648 becomes -2147483648.
+            // defaultValue. A long beyond int's range throws OverflowException rather than
+            // wrapping.
             if (scalar is int)
             {
                 retVal = (int)scalar;
             }
             else if (scalar is long)
             {
-                retVal = (int)((long)scalar);
+                retVal = checked((int)((long)scalar));
             }
 
             return retVal;

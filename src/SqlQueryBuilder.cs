@@ -262,7 +262,7 @@ namespace Klasses
             if (_condition == ConditionAnd)
             {
                 object[] clauseInfo = new object[]
-                    { clause, parameterList };
+                    { clause, parameterList ?? new object[0] };
                 _clauses.Add(clauseInfo);
             }
             else if (_condition == ConditionOr)
@@ -426,7 +426,7 @@ namespace Klasses
             params object[] parameterList)
         {
             object[] extraInfo = new object[]
-                { extra, parameterList };
+                { extra, parameterList ?? new object[0] };
             _extra.Add(extraInfo);
         }
 
@@ -457,7 +457,11 @@ namespace Klasses
                 return;
             }
 
-            _command += appendedCommand;
+            // Like a clause, the appended text numbers its own parameters from 0, so they are
+            // shifted past the command's existing ones.
+            _command += NumberParameters
+                ? offsetParams(appendedCommand, _commandParams.Length, _paramPrefixCharacter)
+                : appendedCommand;
 
             // Could use an array list, but running time is less important than
             // writing this query anyway

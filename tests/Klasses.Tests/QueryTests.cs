@@ -99,7 +99,7 @@ namespace Klasses.Tests
         {
             SqlQueryBuilder builder = new SqlQueryBuilder();
             builder.SetCommand("SELECT a, @0 AS b", "x");
-            builder.AppendToCommand(", @1 AS c FROM t", "y");
+            builder.AppendToCommand(", @0 AS c FROM t", "y");
             builder.Condition = SqlQueryBuilder.ConditionOr;
             builder.AddClause("a = @0", 1);
             builder.AddClause("a = @0", 2);

@@ -150,6 +150,7 @@ namespace Klasses.Tests
                 Assert.Equal("Unique Index or Constraint Violation", SqlHelper.GetSqlExceptionMessage(duplicate));
 
                 helper.ExecuteNonQuery("CREATE TABLE cards (id INTEGER PRIMARY KEY, member INT REFERENCES members(id))");
+                Assert.Equal(0, helper.GetLastId("cards", "id"));
                 Assert.Equal(547, Assert.Throws<SqlException>(() => helper.ExecuteNonQuery("INSERT INTO cards (member) VALUES (@0)", 99)).Number);
             }
         }
