@@ -67,10 +67,7 @@ namespace Klasses
 			}
 			if (_tcpClient != null)
 			{
-				if (_tcpClient.Connected)
-				{
-					_tcpClient.Close();
-				}
+				_tcpClient.Close();
 				_tcpClient = null;
 			}
 			if (_clientReader != null)

@@ -105,6 +105,7 @@ namespace Klasses
 			catch (SocketException)
 			{
 				keepReading = false;
+				this._socket.Close();
 			}
 
 			if (keepReading == true)

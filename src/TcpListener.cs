@@ -66,6 +66,10 @@ namespace Klasses
             }
             catch (SocketException e)
             {
+                if (_socket != null)
+                {
+                    _socket.Close();
+                }
                 WriteToLog("Error starting to listen: " + e.Message);
             }
         }
