@@ -23,7 +23,7 @@ namespace Klasses
 				if (ex != null)
 				{
 					output += ExceptionRoutines.GetEntireExceptionMessage(ex).Replace("\n", string.Empty).Replace("\r", string.Empty);
-					output += ", stack: " + ex.StackTrace.Replace("\r", string.Empty).Replace("\n", string.Empty);
+					output += ", stack: " + (ex.StackTrace ?? string.Empty).Replace("\r", string.Empty).Replace("\n", string.Empty);
 				}
 
 				errorLogWriter.WriteLine(output);

@@ -394,7 +394,9 @@ namespace Klasses
                 inputControl = cell.FindControl(id);
                 if (inputControl != null)
                 {
-                    cell.Controls.Remove(inputControl);
+                    // FindControl also finds a control nested deeper than the cell's own children,
+                    // so it is removed from whatever holds it.
+                    inputControl.Parent.Controls.Remove(inputControl);
                     controlFound = true;
                 }
             }

@@ -31,7 +31,7 @@ namespace Klasses
         /// </summary>
         public static string JavascriptStartTag = 
             "<script language=\"javascript\" type=\"text/javascript\">" + Environment.NewLine +
-            "// <![Cdata[" + Environment.NewLine;
+            "// <![CDATA[" + Environment.NewLine;
         
         /// <summary>
         /// The end of JavaScript tag.
@@ -729,22 +729,22 @@ namespace Klasses
                 byte[] byteArray = Encoding.ASCII.GetBytes(queryString);
                 webRequest.ContentType = "application/x-www-form-urlencoded";
                 webRequest.ContentLength = byteArray.Length;
-                Stream dataStream = webRequest.GetRequestStream();
-                dataStream.Write(byteArray, 0, byteArray.Length);
-                dataStream.Close();
+                using (Stream dataStream = webRequest.GetRequestStream())
+                {
+                    dataStream.Write(byteArray, 0, byteArray.Length);
+                }
             }
 
             // GetResponse throws WebException for error status codes.
-            HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
-            Stream stream = webResponse.GetResponseStream();
-            StreamReader reader = new StreamReader(stream, Encoding.UTF8);
             string response = string.Empty;
-            if (returnResponse)
+            using (HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse())
+            using (StreamReader reader = new StreamReader(webResponse.GetResponseStream(), Encoding.UTF8))
             {
-                response = reader.ReadToEnd();
+                if (returnResponse)
+                {
+                    response = reader.ReadToEnd();
+                }
             }
-            webResponse.Close();
-            reader.Close();
 
             return response;
         }

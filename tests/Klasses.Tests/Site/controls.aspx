@@ -30,7 +30,9 @@
         Label extra = new Label();
         extra.ID = "extra";
         extra.Text = "EXTRA";
-        row.Cells[2].Controls.Add(extra);
+        Panel holder = new Panel();
+        holder.Controls.Add(extra);
+        row.Cells[2].Controls.Add(holder);
         WebControlRoutines.ConfirmGridViewRowOnClick(row, "Delete", "Delete the row?");
         WebControlRoutines.RemoveCommandsFromGridViewRow(row, "Edit");
         bool removedFromGrid = WebControlRoutines.RemoveControlFromGridViewRow(row, "extra");
