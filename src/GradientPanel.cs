@@ -78,6 +78,13 @@ namespace Klasses
         #region Class private methods
         private void PaintGradient()
         {
+            // A zero Width or Height would make the Bitmap constructor throw, so a collapsed panel
+            // keeps its last background until it has a size again.
+            if (Width == 0 || Height == 0)
+            {
+                return;
+            }
+
             // The gradient runs diagonally from the top-left corner to the bottom-right corner.
             LinearGradientBrush gradientBrush =
                 new LinearGradientBrush(
@@ -86,7 +93,6 @@ namespace Klasses
                 StartColor,
                 EndColor);
 
-            // A zero Width or Height makes this Bitmap constructor throw.
             Bitmap bitmap =
                 new Bitmap(Width, Height);
 
@@ -94,9 +100,17 @@ namespace Klasses
 
             g.FillRectangle(gradientBrush,
                 new Rectangle(0, 0, Width, Height));            
+            g.Dispose();
+            gradientBrush.Dispose();
 
+            // The bitmap that this replaces was made here too, so it is released.
+            Image oldImage = BackgroundImage;
             BackgroundImage = bitmap;
             BackgroundImageLayout = ImageLayout.Stretch;
+            if (oldImage != null)
+            {
+                oldImage.Dispose();
+            }
         }
         #endregion
     }

@@ -72,9 +72,11 @@ namespace Klasses
 				EventLog.CreateEventSource(callerName, "Application");
 			}
 
-			EventLog logger = new EventLog();
-			logger.Source = callerName;
-			logger.WriteEntry(logText, entryType);
+			using (EventLog logger = new EventLog())
+			{
+				logger.Source = callerName;
+				logger.WriteEntry(logText, entryType);
+			}
 		}
 	}
 }

@@ -74,7 +74,13 @@ namespace Klasses
             // program.
             process.StartInfo.UseShellExecute = true;
             process.EnableRaisingEvents = false;
-            process.Start();
+            // Start gives false when the shell hands a document to a program that is already
+            // running; there is then no process to wait for.
+            if (!process.Start())
+            {
+                process.Dispose();
+                return;
+            }
 
             if (cancelable != null)
             {
@@ -82,6 +88,7 @@ namespace Klasses
                 {
                     if (cancelable.Canceled)
                     {
+                        process.Dispose();
                         return;
                     }
                     // Pumping messages lets the UI, such as a WaitBox Cancel button, respond on
@@ -97,6 +104,7 @@ namespace Klasses
                     Application.DoEvents();
                 }
             }
+            process.Dispose();
         }
 
 
@@ -135,6 +143,7 @@ namespace Klasses
             process.StartInfo.UseShellExecute = true;
             process.EnableRaisingEvents = false;
             process.Start();
+            process.Dispose();
         }
 
 

@@ -44,6 +44,7 @@ namespace Klasses
                 textBox.Text = fbd.SelectedPath;
                 browsed = true;
             }
+            fbd.Dispose();
 
             return browsed;
         }
@@ -286,11 +287,11 @@ namespace Klasses
         public static DataGridTableStyle GetCurrentDataGridTableStyle(DataGrid dg)
         {
             DataGridTableStyle ret = null;
-            if (dg != null && dg.DataSource != null && dg.DataSource is DataTable)
+            if (dg != null && dg.DataSource != null && (dg.DataSource is DataTable || dg.DataSource is DataView))
             {
-                DataTable dt = (DataTable)dg.DataSource;
-                // The table style is found by the DataTable's name, so a style under another
-                // mapping name is not found.
+                DataTable dt = dg.DataSource is DataView ? ((DataView)dg.DataSource).Table : (DataTable)dg.DataSource;
+                // The table style is found by the DataTable's name, also for a grid bound to one
+                // of its views, so a style under another mapping name is not found.
                 if (dg.TableStyles.Contains(dt.TableName))
                 {
                     ret = dg.TableStyles[dt.TableName];
@@ -436,9 +437,8 @@ namespace Klasses
             {
                 // no table style
                 sb = new StringBuilder();
-                // Without a table style the data source must itself be a DataTable, or this cast
-                // throws.
-                dt = (DataTable)dataGrid.DataSource;
+                // Without a table style the columns come from the table behind the bound view.
+                dt = dvMaster.Table;
                 foreach (DataColumn col in dt.Columns)
                 {
                     StringRoutines.DaisyChain(
@@ -592,6 +592,7 @@ namespace Klasses
                 textBox.Text = ofd.FileName;
                 ret = true;
             }
+            ofd.Dispose();
 
             return ret;
         }
@@ -631,6 +632,7 @@ namespace Klasses
                 textBox.Text = sfd.FileName;
                 ret = true;
             }
+            sfd.Dispose();
 
             return ret;
         }

@@ -303,8 +303,14 @@ namespace Klasses.Tests
                         Assert.InRange(screen.GetPixel(60, 30).R, 100, 155);
                         AssertNear(Color.Lime, screen.GetPixel(160, 30));
                     }
+                    // A new colour replaces the bitmap and releases the old one; a collapsed panel
+                    // takes a colour too.
+                    Image replaced = panel.BackgroundImage;
                     panel.StartColor = Color.Lime;
                     AssertNear(Color.Lime, ((Bitmap)panel.BackgroundImage).GetPixel(0, 0));
+                    Assert.Throws<ArgumentException>(() => replaced.Width);
+                    second.Height = 0;
+                    second.EndColor = Color.Blue;
                     panel.Size = new Size(200, 80);
                     return true;
                 },
@@ -401,6 +407,11 @@ namespace Klasses.Tests
                     StringWriter styled = new StringWriter();
                     WindowRoutines.SaveDataGridToCsv(grid, form.BindingContext, styled);
                     Assert.Equal("\"Town\",\"Gone\"\n\"Paris\",\"\"\n\"Lyon\",\"\"\n\"(none)\",\"\"\n", styled.ToString().Replace("\r", ""));
+                    grid.DataSource = new DataView(towns, "", "id DESC", DataViewRowState.CurrentRows);
+                    Assert.Same(style, WindowRoutines.GetCurrentDataGridTableStyle(grid));
+                    StringWriter fromView = new StringWriter();
+                    WindowRoutines.SaveDataGridToCsv(grid, form.BindingContext, fromView);
+                    Assert.Equal("\"Town\",\"Gone\"\n\"(none)\",\"\"\n\"Lyon\",\"\"\n\"Paris\",\"\"\n", fromView.ToString().Replace("\r", ""));
                     form.Close();
                     return true;
                 });
