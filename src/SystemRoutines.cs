@@ -59,52 +59,51 @@ namespace Klasses
                 throw new ArgumentNullException("command");
             }
 
-            Process process = new System.Diagnostics.Process();
-            process.StartInfo.FileName = command.Trim();
-            if (arguments.Trim().Length > 0)
+            using (Process process = new System.Diagnostics.Process())
             {
-                process.StartInfo.Arguments = arguments;
-            }
-            if (workingDirectory.Trim().Length > 0)
-            {
-                process.StartInfo.WorkingDirectory = workingDirectory;
-            }
-            process.StartInfo.CreateNoWindow = false;
-            // With shell execute, command can also be a document that opens in its associated
-            // program.
-            process.StartInfo.UseShellExecute = true;
-            process.EnableRaisingEvents = false;
-            // Start gives false when the shell hands a document to a program that is already
-            // running; there is then no process to wait for.
-            if (!process.Start())
-            {
-                process.Dispose();
-                return;
-            }
-
-            if (cancelable != null)
-            {
-                while (!process.HasExited)
+                process.StartInfo.FileName = command.Trim();
+                if (arguments.Trim().Length > 0)
                 {
-                    if (cancelable.Canceled)
+                    process.StartInfo.Arguments = arguments;
+                }
+                if (workingDirectory.Trim().Length > 0)
+                {
+                    process.StartInfo.WorkingDirectory = workingDirectory;
+                }
+                process.StartInfo.CreateNoWindow = false;
+                // With shell execute, command can also be a document that opens in its associated
+                // program.
+                process.StartInfo.UseShellExecute = true;
+                process.EnableRaisingEvents = false;
+                // Start gives false when the shell hands a document to a program that is already
+                // running; there is then no process to wait for.
+                if (!process.Start())
+                {
+                    return;
+                }
+
+                if (cancelable != null)
+                {
+                    while (!process.HasExited)
                     {
-                        process.Dispose();
-                        return;
+                        if (cancelable.Canceled)
+                        {
+                            return;
+                        }
+                        // Pumping messages lets the UI, such as a WaitBox Cancel button, respond on
+                        // the calling thread.
+                        Application.DoEvents();
                     }
-                    // Pumping messages lets the UI, such as a WaitBox Cancel button, respond on
-                    // the calling thread.
-                    Application.DoEvents();
-                }
 
-            }
-            else
-            {
-                while (!process.HasExited)
+                }
+                else
                 {
-                    Application.DoEvents();
+                    while (!process.HasExited)
+                    {
+                        Application.DoEvents();
+                    }
                 }
             }
-            process.Dispose();
         }
 
 
