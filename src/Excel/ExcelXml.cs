@@ -119,11 +119,11 @@ namespace Klasses.Excel {
         {
             // The empty prefix and "ss" both map to the spreadsheet namespace, so elements stay
             // unprefixed while attributes declared with NamespaceSS get the ss: prefix.
-            XmlNS.Add(string.Empty, "urn:schemas-microsoft-com:office:spreadsheet");
-            XmlNS.Add("o", "urn:schemas-microsoft-com:office:office");
-            XmlNS.Add("x", "urn:schemas-microsoft-com:office:excel");
-            XmlNS.Add("ss", "urn:schemas-microsoft-com:office:spreadsheet");
-            XmlNS.Add("html", "http://www.w3.org/TR/REC-html40");
+            XmlNS.Add(string.Empty, ExcelXml.Namespace);
+            XmlNS.Add("o", ExcelXml.NamespaceO);
+            XmlNS.Add("x", ExcelXml.NamespaceX);
+            XmlNS.Add("ss", ExcelXml.NamespaceSS);
+            XmlNS.Add("html", ExcelXml.NamespaceHtml);
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace Klasses.Excel {
 
         public DocumentProperties()
         {
-            XmlNs.Add(string.Empty, "urn:schemas-microsoft-com:office:office");
+            XmlNs.Add(string.Empty, ExcelXml.NamespaceO);
         }
     }
 
@@ -292,7 +292,7 @@ namespace Klasses.Excel {
 
         public ExcelWorkbook()
         {
-            XmlNs.Add(string.Empty, "urn:schemas-microsoft-com:office:excel");
+            XmlNs.Add(string.Empty, ExcelXml.NamespaceX);
         }
     }
 
@@ -820,7 +820,7 @@ namespace Klasses.Excel {
     public class WorksheetOptions {
         public WorksheetOptions()
         {
-            XmlNs.Add(string.Empty, "urn:schemas-microsoft-com:office:excel");
+            XmlNs.Add(string.Empty, ExcelXml.NamespaceX);
         }
 
         // Namespace.
