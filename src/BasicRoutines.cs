@@ -24,11 +24,11 @@ namespace Klasses
 
             if (digit >= 0 && digit < 10)
             {
-                character = (char)(((int)'0') + digit);
+                character = (char)('0' + digit);
             }
             else if (digit >= 10 && digit < 16)
             {
-                character = (char)(((int)'a') + (digit - 10));
+                character = (char)('a' + (digit - 10));
             }
 
             return character;
@@ -47,15 +47,15 @@ namespace Klasses
 
             if (character >= '0' && character <= '9')
             {
-                value = (byte)(character - (byte)'0');
+                value = (byte)(character - '0');
             }
             else if (character >= 'a' && character <= 'f')
             {
-                value = (byte)(character - (byte)'a' + 10);
+                value = (byte)(character - 'a' + 10);
             }
             else if (character >= 'A' && character <= 'F')
             {
-                value = (byte)(character - (byte)'A' + 10);
+                value = (byte)(character - 'A' + 10);
             }
 
             return value;

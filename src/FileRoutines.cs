@@ -313,8 +313,7 @@ namespace Klasses
 			// Values of 0 or 1 mean no padding.
 			if (forceNumberOfDigits > 1)
 			{
-				formatString = "{0:" + Convert.ToString(
-					new string('0', forceNumberOfDigits)) + "}";
+				formatString = "{0:" + new string('0', forceNumberOfDigits) + "}";
 			}
 			// The unnumbered name is tried first; numbering starts at 1 only when that name is
 			// taken.

@@ -93,7 +93,7 @@ namespace Klasses
             {
                 // Doubles avoid integer division. The cast truncates toward zero, so 1 of 3 gives
                 // 33 and 2 of 3 gives 66.
-                percentComplete = (int)(((double)progress) / ((double)total) * 100);
+                percentComplete = (int)((double)progress / total * 100);
             }
             return percentComplete;
         }
@@ -111,7 +111,7 @@ namespace Klasses
             if (total > 0)
             {
                 // Same rule as the int overload: 999 of 1000 gives 99, never rounded up to 100.
-                percentComplete = (int)(((double)progress) / ((double)total) * 100);
+                percentComplete = (int)((double)progress / total * 100);
             }
             return percentComplete;
         }

@@ -107,7 +107,7 @@ namespace Klasses
                 else if (o is Decimal)
                 {
                     var d = (decimal)o;
-                    retVal = (d != (decimal)0);
+                    retVal = (d != 0);
                 }
             }
 

@@ -137,7 +137,7 @@ namespace Klasses
                     // Each digit is scaled by the multiplier and the running total is multiplied
                     // by 10, so the implied decimal point lands decimalLength digits from the
                     // right: "12345" with 2 decimals gives 123.45, subject to double rounding.
-                    retVal += ((double)(value[i] - '0')) * multiplier;
+                    retVal += (value[i] - '0') * multiplier;
                 }
                 else
                 {

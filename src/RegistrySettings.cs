@@ -148,7 +148,7 @@ namespace Klasses
             RegistryHelper reg = new RegistryHelper(StartKey, RegistryKey);
             // Booleans are stored as integers 1 or 0; any stored value other than 1 reads as
             // false.
-            return ((int)reg.GetKeyInteger(key, (defaultValue) ? 1 : 0) == 1);
+            return (reg.GetKeyInteger(key, (defaultValue) ? 1 : 0) == 1);
         }
 
         /// <summary>

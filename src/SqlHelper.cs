@@ -103,7 +103,7 @@ namespace Klasses
 				
 			// A null exception is reported through number 0, which gives the generic message.
 			if (ex != null)
-				strRet = GetSqlExceptionMessage((Int32)ex.Number);
+				strRet = GetSqlExceptionMessage(ex.Number);
 			else
 				strRet = GetSqlExceptionMessage(0);
 			

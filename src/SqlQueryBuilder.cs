@@ -517,7 +517,7 @@ namespace Klasses
             {
                 // OR entries are stored as bare parameter arrays, unlike AND and extra entries
                 // which are {text, parameters} pairs.
-                parameterCount += ((object[])orClauseInfo).Length;
+                parameterCount += orClauseInfo.Length;
             }
 
             foreach (object[] extraInfo in _extra)

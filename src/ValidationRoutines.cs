@@ -64,7 +64,7 @@ namespace Klasses
                 throw(new ArgumentException("value parameter must be numeric.", "value"));
             }
 
-            decimal sum = (decimal)0;
+            decimal sum = 0;
             bool even = false;
 
             // Digits are walked from the right, doubling every second one. For example, in
@@ -74,11 +74,11 @@ namespace Klasses
             {
                 if (even)
                 {
-                    decimal temp = decimal.Parse(value.Substring(i, 1)) * (decimal)2;
+                    decimal temp = decimal.Parse(value.Substring(i, 1)) * 2;
                     
-                    if (temp > (decimal)9)
+                    if (temp > 9)
                     {
-                        temp = temp - (decimal)9;
+                        temp = temp - 9;
                     }
 
                     sum += temp;
@@ -91,7 +91,7 @@ namespace Klasses
                 even = !even;
             }
 
-            return ((sum % (decimal)10) == (decimal)0);
+            return ((sum % 10) == 0);
         }
     }
 } 
