@@ -147,12 +147,9 @@ namespace Klasses
                 }
                 else if (value is int)
                 {
-
-                    int intValue = (int)value;
-
                     // Any positive int counts as true. Zero and negatives are false, so -1 gives
                     // false.
-                    result = intValue > 0;
+                    result = (int)value > 0;
                 }
                 else if (!bool.TryParse(value.ToString(), out result))
                 {

@@ -88,26 +88,22 @@ namespace Klasses
             {
                 if (o is Boolean)
                 {
-                    var b = (bool)o;
                     // False counts as no value, so a Boolean only counts when it is true.
-                    retVal = b;
+                    retVal = (bool)o;
                 }
                 else if (o is String)
                 {
-                    var s = (string)o;
                     // Whitespace-only strings count as empty, so "  " returns false.
-                    retVal = (s.Trim().Length > 0);
+                    retVal = (((string)o).Trim().Length > 0);
                 }
                 else if (o is Int32)
                 {
-                    var i = (int)o;
                     // Zero counts as no value for Int32 and Decimal alike.
-                    retVal = (i != 0);
+                    retVal = ((int)o != 0);
                 }
                 else if (o is Decimal)
                 {
-                    var d = (decimal)o;
-                    retVal = (d != 0);
+                    retVal = ((decimal)o != 0);
                 }
             }
 

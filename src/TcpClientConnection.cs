@@ -102,10 +102,7 @@ namespace Klasses
 
 		public TcpStatementParser ReadStatement()
 		{
-			string line = this._clientReader.ReadLine();
-
-			TcpStatementParser statementParser = new TcpStatementParser(line);
-			return statementParser;
+			return new TcpStatementParser(this._clientReader.ReadLine());
 		}
 
 		public void WriteStatement(string command, string data)
