@@ -187,8 +187,8 @@ namespace Klasses
             this.Controls.Add(this.progressBar);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Name = "ProgressBox";
-            this.Closed += new System.EventHandler(this.FrmProgress_Closed);
-            this.Load += new System.EventHandler(this.FrmProgress_Load);
+            this.Closed += new System.EventHandler(this.ProgressBox_Closed);
+            this.Load += new System.EventHandler(this.ProgressBox_Load);
             this.ResumeLayout(false);
         }
         #endregion
@@ -199,7 +199,7 @@ namespace Klasses
             canceled = true;
         }
 
-        private void FrmProgress_Load(object sender, EventArgs e)
+        private void ProgressBox_Load(object sender, EventArgs e)
         {
             if (parentForm != null)
             {
@@ -209,7 +209,7 @@ namespace Klasses
             }
         }
 
-        private void FrmProgress_Closed(object sender, EventArgs e)
+        private void ProgressBox_Closed(object sender, EventArgs e)
         {
             if (parentForm != null)
             {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Klasses.Tests
 {
-    public class BuildTests
+    public class RoundTripTests
     {
         [Fact]
         public void EncryptThenDecryptGivesTheTextBack()
